@@ -1,0 +1,10 @@
+using UnityEngine;
+using BelbeRia;
+using BelbeRia.Gaia;
+
+public class UIButtonLiveLeaderboard : MonoBehaviour
+{
+    void Start()
+    {
+    }
+}

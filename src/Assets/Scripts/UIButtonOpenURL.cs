@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class UIButtonOpenURL : MonoBehaviour, IPointerClickHandler
+{
+    public UIPopUpYesNo     popUpYesNo;
+    public SaveLoad         saveLoad;
+    public string           url             = string.Empty;
+    public string           description     = string.Empty;
+    
+	public void OnPointerClick(PointerEventData eventData)
+    {
+        popUpYesNo.Show(string.Format("Want to visit {0}?\n\n<color=#ff7b00>Your progress will be saved before opening the page.</color>", description),
+                        OnClickYesNo);
+	}
+
+    protected void OnClickYesNo(bool yesClicked)
+    {
+        if(yesClicked)
+        {
+            saveLoad.Save();
+            Application.OpenURL(url);
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class UIButtonPairDevice : MonoBehaviour, IPointerClickHandler
+{
+    public Text         textDeviceSummary;
+    public Text         textButtonLabel;
+    public UIPopUpPairDevice   popUpPairDevice;
+    public UIPopUpSettings  uiPopUpSettings;
+    
+    void Awake()
+    {
+        if(BelbeRia.TG_Services.IsPaired)
+        {
+            textDeviceSummary.text = "Device Paired\nCloud Save Active";
+            gameObject.SetActive(false);
+        }
+        else if(PlayerPrefs.HasKey("PairCode"))
+        {
+            textDeviceSummary.text = "Cloud Not Reachable";
+            gameObject.SetActive(false);
+        }
+        else
+        {
+            textButtonLabel.text = "Pair Device";
+        }
+    }
+
+	public void OnPointerClick(PointerEventData eventData)
+    {
+        uiPopUpSettings.Hide();
+        popUpPairDevice.Show(OnClickYesNo);
+	}
+
+    private void OnClickYesNo(bool yesClicked)
+    {
+        uiPopUpSettings.Show();
+    }
+}

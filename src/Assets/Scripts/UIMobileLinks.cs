@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class UIMobileLinks : MonoBehaviour {
+
+    void Start() {
+        gameObject.SetActive(false);
+    }
+}

@@ -316,7 +316,7 @@ public class Artifacts : MonoBehaviour
 
 	public static float GetTimeUntilNextRainbowBall()
 	{
-		float percentIncrease = (float)instance.artifacts[(int)Artifact.ArtifactType.RainbowBallsOnStage].GetModValue() / 100;
+		float percentIncrease = (float)instance.artifacts[(int)Artifact.ArtifactType.RainbowBallChance].GetModValue() / 100;
 
 		float baseChance = UnityEngine.Random.Range(5, 10 - (5 * percentIncrease));
 
@@ -363,53 +363,53 @@ public class Artifacts : MonoBehaviour
 		enemyGoldFindMultiplier[(int)BoxEnemy.EnemyType.Red] = artifacts[(int)Artifact.ArtifactType.GoldFindRed].GetModValue();
 		enemyGoldFindMultiplier[(int)BoxEnemy.EnemyType.White] = artifacts[(int)Artifact.ArtifactType.GoldFindWhite].GetModValue();
 		enemyGoldFindMultiplier[(int)BoxEnemy.EnemyType.Yellow] = artifacts[(int)Artifact.ArtifactType.GoldFindYellow].GetModValue();
-		enemyGoldFindMultiplier[(int)BoxEnemy.EnemyType.Rainbow] = artifacts[(int)Artifact.ArtifactType.GoldFindRainbow].GetModValue();
-		rainbowBallGoldMinutes = (int)artifacts[(int)Artifact.ArtifactType.GoldTimeFromRainbowBalls].GetModValue();
-		startWave = (int)artifacts[(int)Artifact.ArtifactType.StartingWave].GetModValue();
-		timeCubeChance = (float)artifacts[(int)Artifact.ArtifactType.TimeCubeFind].GetModValue() / 100;
-		timeCubeMultiplier = (100 + (float)artifacts[(int)Artifact.ArtifactType.TimeCubeIncrease].GetModValue()) / 100;
-		bossTime = (float)artifacts[(int)Artifact.ArtifactType.BossTime].GetModValue();
-		enemyKillsNeededToAdvance = (int)artifacts[(int)Artifact.ArtifactType.EnemyKillsNeededToAdvance].GetModValue();
+		enemyGoldFindMultiplier[(int)BoxEnemy.EnemyType.Rainbow] = artifacts[(int)Artifact.ArtifactType.GoldFindRainbowBlock].GetModValue();
+		rainbowBallGoldMinutes = (int)artifacts[(int)Artifact.ArtifactType.RainbowBallGoldMinutes].GetModValue();
+		startWave = (int)artifacts[(int)Artifact.ArtifactType.StartWave].GetModValue();
+		timeCubeChance = (float)artifacts[(int)Artifact.ArtifactType.TimeCubeChance].GetModValue() / 100;
+		timeCubeMultiplier = (100 + (float)artifacts[(int)Artifact.ArtifactType.TimeCubeFind].GetModValue()) / 100;
+		bossTime = (float)artifacts[(int)Artifact.ArtifactType.BossTimer].GetModValue();
+		enemyKillsNeededToAdvance = (int)artifacts[(int)Artifact.ArtifactType.EnemiesToAdvance].GetModValue();
 		convertYellowToWhite = (int)artifacts[(int)Artifact.ArtifactType.ConvertYellowToWhite].GetModValue();
 		convertWhiteToRed = (int)artifacts[(int)Artifact.ArtifactType.ConvertWhiteToRed].GetModValue();
-		convertRedToRainbow = (int)artifacts[(int)Artifact.ArtifactType.ConvertRedToRainbow].GetModValue();
-		convertWhiteToRainbow = (int)artifacts[(int)Artifact.ArtifactType.ConvertWhiteToRainbow].GetModValue();
-		convertYellowToRainbow = (int)artifacts[(int)Artifact.ArtifactType.ConvertYellowToRainbow].GetModValue();
-		targetedMultiplier = (100 + artifacts[(int)Artifact.ArtifactType.MultiplierTargedDamage].GetModValue()) / 100;
-		targetedMultiplierPistol = artifacts[(int)Artifact.ArtifactType.TargetDamagePistol].GetModValue();
-		targetedMultiplierFlak = artifacts[(int)Artifact.ArtifactType.TargetDamageFlak].GetModValue();
-		targetedMultiplierSpread = artifacts[(int)Artifact.ArtifactType.TargetDamageSpread].GetModValue();
-		targetedMultiplierRocket = artifacts[(int)Artifact.ArtifactType.TargetDamageRocket].GetModValue();
-		targetedMultiplierParticle = artifacts[(int)Artifact.ArtifactType.TargetDamageParticle].GetModValue();
-		clickMultiplierRed = artifacts[(int)Artifact.ArtifactType.MultiplierClickDamageRed].GetModValue();
-		clickMultiplierWhite = artifacts[(int)Artifact.ArtifactType.MultiplierClickDamageWhite].GetModValue();
-		clickMultiplierYellow = artifacts[(int)Artifact.ArtifactType.MultiplierClickDamageYellow].GetModValue();
+		convertRedToRainbow = (int)artifacts[(int)Artifact.ArtifactType.RainbowConvertRed].GetModValue();
+		convertWhiteToRainbow = (int)artifacts[(int)Artifact.ArtifactType.RainbowConvertWhite].GetModValue();
+		convertYellowToRainbow = (int)artifacts[(int)Artifact.ArtifactType.RainbowConvertYellow].GetModValue();
+		targetedMultiplier = (100 + artifacts[(int)Artifact.ArtifactType.DamageTargeted].GetModValue()) / 100;
+		targetedMultiplierPistol = artifacts[(int)Artifact.ArtifactType.DamageTargetedPulsePistol].GetModValue();
+		targetedMultiplierFlak = artifacts[(int)Artifact.ArtifactType.DamageTargetedFlakCannon].GetModValue();
+		targetedMultiplierSpread = artifacts[(int)Artifact.ArtifactType.DamageTargetedSpreadRifle].GetModValue();
+		targetedMultiplierRocket = artifacts[(int)Artifact.ArtifactType.DamageTargetedRocketLauncher].GetModValue();
+		targetedMultiplierParticle = artifacts[(int)Artifact.ArtifactType.DamageTargetedParticleBall].GetModValue();
+		clickMultiplierRed = artifacts[(int)Artifact.ArtifactType.ClickDamageRed].GetModValue();
+		clickMultiplierWhite = artifacts[(int)Artifact.ArtifactType.ClickDamageWhite].GetModValue();
+		clickMultiplierYellow = artifacts[(int)Artifact.ArtifactType.ClickDamageYellow].GetModValue();
 		criticalStrikeChance = (float)artifacts[(int)Artifact.ArtifactType.CriticalStrikeChance].GetModValue() / 100;
-		additionalCriticalMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierCriticalStrikeDamage].GetModValue() - 1;
-		abilityDurationAddSeconds = (int)artifacts[(int)Artifact.ArtifactType.AbilityDurationIncreaseSeconds].GetModValue() + (int)artifacts[(int)Artifact.ArtifactType.DurationAbilityTimeCube].GetModValue();
-		abilityRechargeMod = (float)(100 - artifacts[(int)Artifact.ArtifactType.AbilityRechargeTimeDecreasePercent].GetModValue() - artifacts[(int)Artifact.ArtifactType.SpiritualContemplation].GetModValue()) / 100;
-		spreadShotsProjectiles = (int)artifacts[(int)Artifact.ArtifactType.AbilitySpreadShotsProjectiles].GetModValue();
-		rapidFireDelay = 1 / (float)artifacts[(int)Artifact.ArtifactType.AbilityRapidFireProjectilesPerSecond].GetModValue();
-		rapidFireBulletsPerSecond = (int)artifacts[(int)Artifact.ArtifactType.AbilityRapidFireProjectilesPerSecond].GetModValue();
-		teamWorkDPSMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierTeamWorkDPS].GetModValue();
-		additionalOverchargedMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierOverChargedDamage].GetModValue();
-		additionalAugmentedAim = (float)artifacts[(int)Artifact.ArtifactType.AbilityAugmentedAim].GetModValue();
-		explosiveShotsMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierExplosiveShotsExplosionDPS].GetModValue();
-		dimensionShiftMultiplier = (100 + artifacts[(int)Artifact.ArtifactType.MultiplierDimensionShiftMovementSpeed].GetModValue()) / 100;
-		goldRushMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierAbilityGoldRush].GetModValue();
-		teamDPSMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierTeamDPS].GetModValue();
-		pistolMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierDPSPistol].GetModValue();
-		flakMultiplier = artifacts[(int)Artifact.ArtifactType.MultipierDPSFlak].GetModValue();
-		spreadMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierSpread].GetModValue();
-		rocketMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierRocket].GetModValue();
-		particleMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierParticle].GetModValue();
-		rocketSplashDistance = artifacts[(int)Artifact.ArtifactType.MultiplierRocketSplashDistance].GetModValue() == 0 ? 1.1f : 3f;
-		flakNeverMisses = artifacts[(int)Artifact.ArtifactType.ToggleFlakNeverMisses].GetModValue() == 0 ? false : true;
-		spreadNeverMisses = artifacts[(int)Artifact.ArtifactType.ToggleSpreadNeverMisses].GetModValue() == 0 ? false : true;
-		particleColliderMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierParticleColliderRange].GetModValue();
-		rainbowEnemyChance = (float)artifacts[(int)Artifact.ArtifactType.ChanceRainbowBallRainbowEnemy].GetModValue() / 100;
+		additionalCriticalMultiplier = artifacts[(int)Artifact.ArtifactType.CriticalStrikeMultiplier].GetModValue() - 1;
+		abilityDurationAddSeconds = (int)artifacts[(int)Artifact.ArtifactType.AbilityDuration_1].GetModValue() + (int)artifacts[(int)Artifact.ArtifactType.AbilityDuration_2].GetModValue();
+		abilityRechargeMod = (float)(100 - artifacts[(int)Artifact.ArtifactType.AbilityCooldown_1].GetModValue() - artifacts[(int)Artifact.ArtifactType.AbilityCooldown_2].GetModValue()) / 100;
+		spreadShotsProjectiles = (int)artifacts[(int)Artifact.ArtifactType.SpreadShots].GetModValue();
+		rapidFireDelay = 1 / (float)artifacts[(int)Artifact.ArtifactType.RapidFire].GetModValue();
+		rapidFireBulletsPerSecond = (int)artifacts[(int)Artifact.ArtifactType.RapidFire].GetModValue();
+		teamWorkDPSMultiplier = artifacts[(int)Artifact.ArtifactType.TeamWork].GetModValue();
+		additionalOverchargedMultiplier = artifacts[(int)Artifact.ArtifactType.Overcharge].GetModValue();
+		additionalAugmentedAim = (float)artifacts[(int)Artifact.ArtifactType.AugmentedAim].GetModValue();
+		explosiveShotsMultiplier = artifacts[(int)Artifact.ArtifactType.ExplosiveShot].GetModValue();
+		dimensionShiftMultiplier = (100 + artifacts[(int)Artifact.ArtifactType.DimensionShift].GetModValue()) / 100;
+		goldRushMultiplier = artifacts[(int)Artifact.ArtifactType.GoldRush].GetModValue();
+		teamDPSMultiplier = artifacts[(int)Artifact.ArtifactType.TeamDPS].GetModValue();
+		pistolMultiplier = artifacts[(int)Artifact.ArtifactType.PulsePistolDPS].GetModValue();
+		flakMultiplier = artifacts[(int)Artifact.ArtifactType.FlakCannonDPS].GetModValue();
+		spreadMultiplier = artifacts[(int)Artifact.ArtifactType.SpreadRifleDPS].GetModValue();
+		rocketMultiplier = artifacts[(int)Artifact.ArtifactType.RocketLauncherDPS].GetModValue();
+		particleMultiplier = artifacts[(int)Artifact.ArtifactType.ParticleBallDPS].GetModValue();
+		rocketSplashDistance = artifacts[(int)Artifact.ArtifactType.RocketSplashDiagonal].GetModValue() == 0 ? 1.1f : 3f;
+		flakNeverMisses = artifacts[(int)Artifact.ArtifactType.NeverMissFlak].GetModValue() == 0 ? false : true;
+		spreadNeverMisses = artifacts[(int)Artifact.ArtifactType.NeverMissSpread].GetModValue() == 0 ? false : true;
+		particleColliderMultiplier = artifacts[(int)Artifact.ArtifactType.ParticleCollider].GetModValue();
+		rainbowEnemyChance = (float)artifacts[(int)Artifact.ArtifactType.RainbowEnemyChance].GetModValue() / 100;
 		startingGold = artifacts[(int)Artifact.ArtifactType.StartingGold].GetModValue();
-		clickDamageMultiplier = artifacts[(int)Artifact.ArtifactType.MultiplierClickDamage].GetModValue();
+		clickDamageMultiplier = artifacts[(int)Artifact.ArtifactType.ClickDamage].GetModValue();
 	}
 
 	public static ulong GetTotalSpentTimeCubes()

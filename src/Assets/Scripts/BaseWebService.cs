@@ -5,9 +5,9 @@ public abstract class BaseWebService : MonoBehaviour {
 	public WebServiceEvent onProfileLoaded = new WebServiceEvent();
 	public WebServiceEvent onAvatarLoaded = new WebServiceEvent();
 
-	public LoadFromCloudEvent onLoadFromCloud;
-	public SaveToCloudCompleteEvent onSaveToCloudComplete;
-	public SaveToCloudFailedEvent onSaveToCloudFailed;
+	public LoadFromCloudEvent onLoadFromCloud = new LoadFromCloudEvent();
+	public SaveToCloudCompleteEvent onSaveToCloudComplete = new SaveToCloudCompleteEvent();
+	public SaveToCloudFailedEvent onSaveToCloudFailed = new SaveToCloudFailedEvent();
 
 	public class WebServiceEvent : UnityEvent {
 	}

@@ -69,13 +69,13 @@ public class BoxEnemy : MonoBehaviour
 			damage *= Artifacts.GetTargetedMultiplier();
 		if (Artifacts.GetTargetedMultiplierPistol() > 1f && (targetMask & (1 << (int)HeroWeapons.WeaponType.Pistol)) > 0)
 			damage *= Artifacts.GetTargetedMultiplierPistol();
-		if (Artifacts.GetTargetedMultiplierFlak() > 1f && (targetMask & (1 << (int)HeroWeapons.WeaponType.Flak)) > 0)
+		if (Artifacts.GetTargetedMultiplierFlak() > 1f && (targetMask & (1 << (int)HeroWeapons.WeaponType.FlakCannon)) > 0)
 			damage *= Artifacts.GetTargetedMultiplierFlak();
-		if (Artifacts.GetTargetedMultiplierSpread() > 1f && (targetMask & (1 << (int)HeroWeapons.WeaponType.Spread)) > 0)
+		if (Artifacts.GetTargetedMultiplierSpread() > 1f && (targetMask & (1 << (int)HeroWeapons.WeaponType.SpreadRifle)) > 0)
 			damage *= Artifacts.GetTargetedMultiplierSpread();
-		if (Artifacts.GetTargetedMultiplierRocket() > 1f && (targetMask & (1 << (int)HeroWeapons.WeaponType.Rocket)) > 0)
+		if (Artifacts.GetTargetedMultiplierRocket() > 1f && (targetMask & (1 << (int)HeroWeapons.WeaponType.RocketLauncher)) > 0)
 			damage *= Artifacts.GetTargetedMultiplierRocket();
-		if (Artifacts.GetTargetedMultiplierParticle() > 1f && (targetMask & (1 << (int)HeroWeapons.WeaponType.ElectroBluePwn3r)) > 0)
+		if (Artifacts.GetTargetedMultiplierParticle() > 1f && (targetMask & (1 << (int)HeroWeapons.WeaponType.ParticleBall)) > 0)
 			damage *= Artifacts.GetTargetedMultiplierParticle();
 
 		switch (enemyType)

@@ -99,7 +99,7 @@ public abstract class ClickerWeapon : MonoBehaviour
 
     protected virtual void Start()
     {
-        nextWeaponAugmentFireTime = Time.time + (60.0f / autoFireWeaponAugment.GetModValue());
+        nextWeaponAugmentFireTime = Time.time + (60.0f / (float)autoFireWeaponAugment.GetModValue());
     }
 
     protected void UpdateAimManual()
@@ -120,7 +120,7 @@ public abstract class ClickerWeapon : MonoBehaviour
         float units = Time.deltaTime * autoTargetSpeed * resolutionScale;
         if (ActiveAbilities.IsAbilityActive(ActiveAbilities.AbilityType.AutomaticFire))
         {
-            units *= idleSpeedWeaponAugment.GetModValue();
+            units *= (float)idleSpeedWeaponAugment.GetModValue();
         }
         crosshairPosition = Vector3.MoveTowards(crosshairPosition, autoAimTargetPosition, units);
     }
@@ -207,7 +207,7 @@ public abstract class ClickerWeapon : MonoBehaviour
         if(nextWeaponAugmentFireTime < Time.time)
         {
             Shoot();
-            nextWeaponAugmentFireTime = Time.time + (60.0f / autoFireWeaponAugment.GetModValue());
+            nextWeaponAugmentFireTime = Time.time + (60.0f / (float)autoFireWeaponAugment.GetModValue());
         }
     }
 

@@ -65,7 +65,7 @@ public class GoldBank : MonoBehaviour
 
     public static void RemoveGold(double newGold)
     {
-        instance.totalGold += newGold;
+        instance.totalGold -= newGold;
         onGoldChanged.Invoke();
     }
 

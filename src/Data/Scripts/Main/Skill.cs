@@ -56,7 +56,7 @@ public class Skill
 
 		int levelUpsUntilUpgrade = GetLevelUpsUntilUpgrade();
 
-		if (UIButtonBuyMultiple.GetBuyMode() != UIButtonBuyMultiple.BuyMode.X1)
+		if (UIButtonBuyMultiple.GetBuyMode() != UIButtonBuyMultiple.BuyMode.Single)
 		{
 			double cost = GetLevelUpCostForLevel(curLevel);
 			for (int i = 1; i < levelUpsUntilUpgrade; i++)

@@ -135,6 +135,12 @@ public class Commands
 			if (word.Length == 0 || shown.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)
 				output.WriteLine(shown);
 		}
+		foreach (Button button in EngineHost.AllGameObjects.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Button>()).ToList())
+		{
+			string shown = PathOf(button.transform) + (button.interactable ? " [button]" : " [button, disabled]");
+			if (button.enabled && (word.Length == 0 || shown.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0))
+				output.WriteLine(shown);
+		}
 		foreach (var block in Blocks())
 		{
 			string shown = string.Format(CultureInfo.InvariantCulture, "block {0} at {1:0} {2:0} HP {3}",

@@ -110,6 +110,13 @@ public static class Scenes
 		kit.templates["achievementTemplate"] = typeof(UIAchievement);
 		kit.templates["arenaPreviewTemplate"] = typeof(UIArenaPreview);
 		kit.hidden.UnionWith(new[] { "heroTemplate", "upgradeIconTemplate", "achievementTemplate", "arenaPreviewTemplate" });
+		// The tutorials' hints: hidden until their time comes, each with the animator that fades it out.
+		foreach (var field in typeof(Tutorials).GetFields())
+			if (field.FieldType == typeof(GameObject))
+			{
+				kit.templates[field.Name] = typeof(Animator);
+				kit.hidden.Add(field.Name);
+			}
 		kit.arrays["enemyColors"] = Enum.GetValues(typeof(BoxEnemy.EnemyType)).Length;
 		kit.arrays["tracerColors"] = 2;
 		kit.arrays["criticalColors"] = 2;

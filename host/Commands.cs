@@ -103,10 +103,13 @@ public class Commands
 			&& (PathOf(go.transform) == path || PathOf(go.transform).EndsWith("/" + path)));
 	}
 
-	// A pointer click on the UI object at PATH, then one frame.
+	// A pointer click on the UI object at PATH, then one frame. Of several clones at one path (the wave previews),
+	// the one whose control takes clicks, as the player would pick it on screen.
 	public static bool Press(string path)
 	{
-		GameObject go = Find(path);
+		GameObject go = EngineHost.AllGameObjects.Where(g => g.activeInHierarchy
+			&& (PathOf(g.transform) == path || PathOf(g.transform).EndsWith("/" + path)))
+			.OrderBy(g => g.GetComponent<Selectable>() != null && !g.GetComponent<Selectable>().IsInteractable()).FirstOrDefault();
 		if (go == null)
 			return false;
 		var data = new PointerEventData(EventSystem.current);

@@ -16,6 +16,7 @@ public class SceneKit
 	static readonly Dictionary<Type, Type[]> alongside = new Dictionary<Type, Type[]>
 	{
 		{ typeof(Animator), new[] { typeof(MeshRenderer) } },
+		{ typeof(TweenColor), new[] { typeof(MeshRenderer) } },
 		{ typeof(ClickerPistol), new[] { typeof(AudioSource), typeof(GoldCollector) } },
 		{ typeof(ClickLauncher), new[] { typeof(AudioSource) } },
 		{ typeof(ClickCannon), new[] { typeof(AudioSource) } },
@@ -32,6 +33,7 @@ public class SceneKit
 		{ typeof(UIButtonWeaponCubes), new[] { typeof(Button) } },
 		{ typeof(UICursor), new[] { typeof(RectTransform) } },
 		{ typeof(UIHero), new[] { typeof(AudioSource) } },
+		{ typeof(UIOverpowered), new[] { typeof(AudioSource) } },
 		{ typeof(UIPopUpArtifacts), new[] { typeof(Animator), typeof(Canvas) } },
 		{ typeof(UIPopUpYesNo), new[] { typeof(Canvas) } },
 		{ typeof(UIPopUpSettings), new[] { typeof(Canvas) } },
@@ -45,6 +47,7 @@ public class SceneKit
 		{ typeof(UIUpgradeIcon), new[] { typeof(Animator) } },
 		{ typeof(UIUpgradeIconList), new[] { typeof(HorizontalLayoutGroupReversed) } },
 		{ typeof(UIVolumeSlider), new[] { typeof(Slider) } },
+		{ typeof(UIWeaponAugment), new[] { typeof(Animator), typeof(Button) } },
 		{ typeof(TimeRiftersAdScreenshotView), new[] { typeof(TweenPosition) } },
 	};
 

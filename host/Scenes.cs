@@ -34,6 +34,7 @@ public static class Scenes
 	{
 		AddCamera();
 		var kit = new SceneKit();
+		AddBrand(kit);
 		kit.Add<SplashLoader>();
 		kit.Wake();
 	}
@@ -42,7 +43,15 @@ public static class Scenes
 	{
 		AddCamera();
 		var kit = new SceneKit();
-		// The object that BrandManager keeps across loads.
+		AddBrand(kit);
+		kit.Add<UIProfile>();
+		kit.Add<Splash>();
+		kit.Wake();
+	}
+
+	// The first scene's object that BrandManager keeps across loads.
+	static void AddBrand(SceneKit kit)
+	{
 		if (UnityEngine.Object.FindObjectOfType<BrandManager>() == null)
 		{
 			BrandManager brand = kit.Add<BrandManager>();
@@ -50,9 +59,6 @@ public static class Scenes
 			var profiles = (ProfileManager)kit.AddTo(brand.gameObject, typeof(ProfileManager));
 			profiles.webServices = new BaseWebService[] { (BaseWebService)kit.AddTo(brand.gameObject, typeof(TGWS)) };
 		}
-		kit.Add<UIProfile>();
-		kit.Add<Splash>();
-		kit.Wake();
 	}
 
 	// Awake order as the game's script execution order gives it: who makes statics before who reads them,
@@ -133,6 +139,9 @@ public static class Scenes
 			kit.Add(type);
 
 		kit.Get<Arena>().transform.position = new Vector3(0, -3.5f, 0);
+		// The click weapons are held in front of the camera; their rockets and flak leave from there.
+		kit.Get<ClickLauncher>().transform.position = new Vector3(2, -1.5f, -12);
+		kit.Get<ClickCannon>().transform.position = new Vector3(-2, -1.5f, -12);
 		RainbowBall rainbowBall = kit.Get<RainbowBall>();
 		rainbowBall.rainbowBall = new GameObject("RainbowBall");
 		rainbowBall.rainbowBall.transform.SetParent(rainbowBall.transform, false);
@@ -156,13 +165,30 @@ public static class Scenes
 		foreach (WeaponAugment.WeaponAugmentType type in Enum.GetValues(typeof(WeaponAugment.WeaponAugmentType)))
 			if (type != WeaponAugment.WeaponAugmentType.Unknown && type != WeaponAugment.WeaponAugmentType.Total)
 				kit.Child<UIWeaponAugment>(kit.Get<UIPopUpWeaponAugments>(), type.ToString()).weaponAugmentType = type;
+		// The augments' progress bar sits in their pop-up, over the augments.
+		kit.Get<UIAugmentsProgress>().transform.SetParent(kit.Get<UIPopUpWeaponAugments>().transform, false);
+		kit.Get<UIAugmentsProgress>().augmentsRoot = kit.Get<UIPopUpWeaponAugments>().gameObject;
 		foreach (string volume in new[] { "SFXVolume", "MusicVolume" })
 		{
 			UIVolumeSlider slider = kit.Child<UIVolumeSlider>(kit.Get<UIPopUpSettings>(), volume);
 			slider.volumeName = volume;
 			slider.GetComponent<Slider>().onValueChanged.AddListener(slider.SetVolume);
 		}
+		// The settings gear, whose onClick the editor joins to the pop-up's Show(); the store link sits in the pop-up.
+		new GameObject("buttonOpenSettings").AddComponent<Button>().onClick.AddListener(kit.Get<UIPopUpSettings>().Show);
+		UIButtonOpenSteamStorePage steam = kit.Get<UIButtonOpenSteamStorePage>();
+		steam.transform.SetParent(kit.Get<UIPopUpSettings>().transform, false);
+		steam.appId = 385770;
+		steam.url = "https://store.steampowered.com/app/385770/";
+		steam.description = "Time Clickers on Steam";
+		kit.Get<UIButtonOpenURL>().url = "https://www.reddit.com/r/TimeClickers/";
+		kit.Get<UIButtonOpenURL>().description = "the Time Clickers subreddit";
 
 		kit.Wake();
+		// The pop-ups that their Show() opens wait hidden in the scene.
+		kit.Get<UIPopUpImportExport>().gameObject.SetActive(false);
+		kit.Get<UIPopUpPairDevice>().gameObject.SetActive(false);
+		// The Time Warp button waits hidden until every ability is unlocked.
+		kit.Get<UIAbilityUnlocks>().warpButton.gameObject.SetActive(false);
 	}
 }

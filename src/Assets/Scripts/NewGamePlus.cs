@@ -79,9 +79,15 @@ public class NewGamePlus : MonoBehaviour
 
     public void DoTimeWarp()
     {
+        statTotalTimeWarps.value += 1;
+        NewTimeline();
+    }
+
+    // Pays out this timeline's reward and restarts the timeline at the start wave.
+    private void NewTimeline()
+    {
         timeCubes += timeCubesReward;
         statTotalTimeCubes.value += (ulong)timeCubesReward;
-        statTotalTimeWarps.value += 1;
         timeCubesReward = (ObscuredULong)0;
         statTimelineTimeCubes.value = 0;
 
@@ -98,11 +104,11 @@ public class NewGamePlus : MonoBehaviour
     }
 
     // Called by Artifacts.Respec once every artifact is back at level 0: every cube earned is spendable again,
-    // and the warp pays out this timeline's reward and restarts at the (now level 0) start wave, wave 1.
+    // and the new timeline pays out this timeline's reward and restarts at the (now level 0) start wave, wave 1.
     public static void Respec()
     {
         instance.timeCubes = (ulong)instance.statTotalTimeCubes.value;
-        instance.DoTimeWarp();
+        instance.NewTimeline();
     }
 
     public JSONObject ToJson()

@@ -80,7 +80,8 @@ public class TGWS : BaseWebService
 
 	public override void UnlockAchievement(Achievements.Achievement achievement)
 	{
-		if (TG_Services.IsConnected)
+		// Achievements passes null once at start, only to refresh its own totals.
+		if (TG_Services.IsConnected && achievement != null)
 			StartCoroutine(TG_Services.Achievements.Unlock(achievement.name, new TG_Response()));
 	}
 

@@ -39,7 +39,7 @@ namespace UnityEngine
         public static void LoadScene(string name) => LoadScene(name, false);
         internal static void LoadScene(string name, bool additive)
         {
-            if (inStep || loading) { pendingLoad = name; pendingAdditive = additive; }
+            if (inStep || loading || Application.loadedLevel >= 0) { pendingLoad = name; pendingAdditive = additive; }
             else DoLoad(name, additive);
         }
 

@@ -62,7 +62,8 @@ public static class Scenes
 	}
 
 	// Awake order as the game's script execution order gives it: who makes statics before who reads them,
-	// then the screens, and SaveLoad, which loads the save in its Awake, last.
+	// then the screens, and SaveLoad, which loads the save in its Awake, last but for the alerts, which
+	// announce only what is unlocked after the load.
 	static readonly Type[] arenaOrder =
 	{
 		typeof(Stats), typeof(Settings), typeof(Achievements), typeof(Arena), typeof(Artifacts), typeof(WeaponAugments),
@@ -76,14 +77,14 @@ public static class Scenes
 		typeof(Tutorials), typeof(AwardFireworks), typeof(WidgetGold), typeof(RainbowBall),
 		typeof(UIHeroList), typeof(UISkillList), typeof(UIAbilityButtonList), typeof(UIAbilityUnlocks), typeof(UIButtonActivateAll),
 		typeof(UITimeCubes), typeof(UIPopUpArtifacts), typeof(UIButtonRespec), typeof(UIButtonWeaponCubes), typeof(UIPopUpWeaponAugments),
-		typeof(UIAugmentsProgress), typeof(UIAchievementsList), typeof(UIAlerts), typeof(UIStats), typeof(UIGoldAverage),
+		typeof(UIAugmentsProgress), typeof(UIAchievementsList), typeof(UIStats), typeof(UIGoldAverage),
 		typeof(UIOverpowered), typeof(UIIdleSummary), typeof(UIWaveHP), typeof(ArenaDisplay),
 		typeof(ArenaBackground), typeof(UIArenaPreviewList), typeof(UIPopUpImportExport), typeof(UIPopUpSettings),
 		typeof(UIButtonMute), typeof(UIButtonFullscreen), typeof(UINightMode), typeof(CameraPostEffects), typeof(FramerateLimit),
 		typeof(UIButtonSave), typeof(UIButtonExport), typeof(UIButtonImport), typeof(UIButtonResetAllProgress),
 		typeof(UIButtonPairDevice), typeof(UIPopUpPairDevice), typeof(UIButtonGooglePlay), typeof(UIButtonOpenURL),
 		typeof(UIButtonOpenSteamStorePage), typeof(UIMobileLinks), typeof(UIButtonLiveLeaderboard), typeof(ShowHideSiteLocked),
-		typeof(SaveLoad),
+		typeof(SaveLoad), typeof(UIAlerts),
 	};
 
 	static void BuildArena()

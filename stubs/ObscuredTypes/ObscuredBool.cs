@@ -1,9 +1,10 @@
-// Stand-in for Code Stage's Anti-Cheat Toolkit ObscuredBool: a bool kept as an int XORed with a per-instance random key.
+// Stand-in for Code Stage's Anti-Cheat Toolkit ObscuredBool: a bool kept as an int XORed with a per-instance random key;
+// it converts both ways to the plain type, so every operator works through that.
 using System;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-	public struct ObscuredBool : IEquatable<ObscuredBool>
+	public struct ObscuredBool
 	{
 		private int currentCryptoKey;
 		private int hiddenValue;
@@ -27,23 +28,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static implicit operator bool(ObscuredBool value)
 		{
 			return value.Value;
-		}
-
-		public bool Equals(ObscuredBool other)
-		{
-			return Value == other.Value;
-		}
-
-		public override bool Equals(object obj)
-		{
-			if (obj is ObscuredBool other)
-				return Equals(other);
-			return obj is bool plain && Value == plain;
-		}
-
-		public override int GetHashCode()
-		{
-			return Value.GetHashCode();
 		}
 
 		public override string ToString()

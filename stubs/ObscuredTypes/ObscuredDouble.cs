@@ -1,9 +1,10 @@
-// Stand-in for Code Stage's Anti-Cheat Toolkit ObscuredDouble: a double kept XORed with a per-instance random key.
+// Stand-in for Code Stage's Anti-Cheat Toolkit ObscuredDouble: a double kept as its bits XORed with a per-instance random key;
+// it converts both ways to the plain type, so every operator works through that.
 using System;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-	public struct ObscuredDouble : IEquatable<ObscuredDouble>, IFormattable
+	public struct ObscuredDouble : IFormattable
 	{
 		private long currentCryptoKey;
 		private long hiddenValue;
@@ -39,28 +40,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return value.Value - 1;
 		}
 
-		public bool Equals(ObscuredDouble other)
-		{
-			return Value.Equals(other.Value);
-		}
-
-		public override bool Equals(object obj)
-		{
-			if (obj is ObscuredDouble other)
-				return Equals(other);
-			return obj is double plain && Value.Equals(plain);
-		}
-
-		public override int GetHashCode()
-		{
-			return Value.GetHashCode();
-		}
-
-		public override string ToString()
-		{
-			return Value.ToString();
-		}
-
 		public string ToString(string format)
 		{
 			return Value.ToString(format);
@@ -69,6 +48,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public string ToString(string format, IFormatProvider provider)
 		{
 			return Value.ToString(format, provider);
+		}
+
+		public override string ToString()
+		{
+			return Value.ToString();
 		}
 	}
 }

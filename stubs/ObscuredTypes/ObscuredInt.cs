@@ -1,4 +1,4 @@
-// Stand-in for Code Stage's Anti-Cheat Toolkit ObscuredInt: a int kept XORed with a per-instance random key;
+// Stand-in for Code Stage's Anti-Cheat Toolkit ObscuredInt: an int kept XORed with a per-instance random key;
 // it converts both ways to the plain type, so every operator works through that.
 using System;
 

@@ -99,6 +99,9 @@ public class TimeWarpTests
 			Assert.Equal("8", game.Text("textTimeCubeCount"));
 			Assert.Equal(8, Stat("Total Time Cubes"));
 			Assert.Equal(0, Stat("Total Time Warps"));
+			// Counted as a redo, kept by the respec's save.
+			game.Start();
+			Assert.Contains("Total Redos: <color=#fff>1</color>", game.Text("textStatsList"));
 		}
 	}
 

@@ -17,6 +17,7 @@ public class NewGamePlus : MonoBehaviour
     private Stats.Stat statTotalTimeWarps;
     private Stats.Stat statTimelineTimeCubes;
     private Stats.Stat statTimelineMaxTimeCubes;
+    private Stats.Stat statTotalRedos;
 
     private static NewGamePlus instance;
 
@@ -29,6 +30,7 @@ public class NewGamePlus : MonoBehaviour
         statTotalTimeWarps = stats.GetStat("Total Time Warps");
         statTimelineTimeCubes = stats.GetStat("Timeline Time Cubes");
         statTimelineMaxTimeCubes = stats.GetStat("Timeline Max Time Cubes");
+        statTotalRedos = stats.GetStat("Total Redos");
     }
 
     public static void AddTimeCubesReward(ulong count)
@@ -108,6 +110,7 @@ public class NewGamePlus : MonoBehaviour
     public static void Respec()
     {
         instance.timeCubes = (ulong)instance.statTotalTimeCubes.value;
+        instance.statTotalRedos.value += 1;
         instance.NewTimeline();
     }
 

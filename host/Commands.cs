@@ -24,6 +24,7 @@ public class Commands
 		if (parts.Length == 0)
 			return true;
 		string arg = parts.Length > 1 ? parts[1].Trim() : "";
+		int opened = EngineHost.OpenedURLs.Count;
 		switch (parts[0].ToLowerInvariant())
 		{
 			case "click":
@@ -48,8 +49,28 @@ public class Commands
 				EngineHost.Step();
 				break;
 			case "press":
-				if (!Press(arg))
+				int nth, cut = arg.LastIndexOf(' ');
+				if (cut > 0 && int.TryParse(arg.Substring(cut + 1), out nth) ? !Press(arg.Substring(0, cut), nth) : !Press(arg))
 					output.WriteLine("nothing to press at: " + arg);
+				break;
+			case "slide":
+				float value;
+				cut = arg.LastIndexOf(' ');
+				if (cut < 0 || !float.TryParse(arg.Substring(cut + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+				{
+					output.WriteLine("usage: slide PATH VALUE");
+					break;
+				}
+				GameObject sliding = Find(arg.Substring(0, cut));
+				Slider slider = sliding == null ? null : sliding.GetComponent<Slider>();
+				if (slider == null)
+				{
+					output.WriteLine("no slider at: " + arg.Substring(0, cut));
+					break;
+				}
+				// As a drag would: the value set, its onValueChanged run, then one frame.
+				slider.value = value;
+				EngineHost.Step();
 				break;
 			case "wait":
 				float seconds;
@@ -72,9 +93,11 @@ public class Commands
 			case "quit":
 				return false;
 			default:
-				output.WriteLine("unknown command: " + parts[0] + " (click X Y, key K, press PATH, wait SECONDS, show [WORD], clipboard, paste TEXT, quit)");
+				output.WriteLine("unknown command: " + parts[0] + " (click X Y, key K, press PATH [N], slide PATH VALUE, wait SECONDS, show [WORD], clipboard, paste TEXT, quit)");
 				break;
 		}
+		foreach (string url in EngineHost.OpenedURLs.Skip(opened))
+			output.WriteLine("opened URL: " + url);
 		return true;
 	}
 
@@ -103,13 +126,22 @@ public class Commands
 			&& (PathOf(go.transform) == path || PathOf(go.transform).EndsWith("/" + path)));
 	}
 
-	// A pointer click on the UI object at PATH, then one frame. Of several clones at one path (the wave previews),
-	// the one whose control takes clicks, as the player would pick it on screen.
-	public static bool Press(string path)
+	// The enabled components of GO that take a pointer click or down.
+	static Component[] Handlers(GameObject go)
 	{
-		GameObject go = EngineHost.AllGameObjects.Where(g => g.activeInHierarchy
-			&& (PathOf(g.transform) == path || PathOf(g.transform).EndsWith("/" + path)))
-			.OrderBy(g => g.GetComponent<Selectable>() != null && !g.GetComponent<Selectable>().IsInteractable()).FirstOrDefault();
+		return go.GetComponents<Component>().Where(c => (c is IPointerClickHandler || c is IPointerDownHandler)
+			&& !(c is Behaviour && !((Behaviour)c).enabled)).ToArray();
+	}
+
+	// A pointer click on the UI object at PATH, then one frame. Of several clones at one path, the Nth (1-based) that
+	// takes clicks, in the order `show` lists them; with no N, the one whose control takes clicks, as the player
+	// would pick it on screen (the wave previews).
+	public static bool Press(string path, int nth = 0)
+	{
+		var found = EngineHost.AllGameObjects.Where(g => g.activeInHierarchy
+			&& (PathOf(g.transform) == path || PathOf(g.transform).EndsWith("/" + path)));
+		GameObject go = nth > 0 ? found.Where(g => Handlers(g).Length > 0).ElementAtOrDefault(nth - 1)
+			: found.OrderBy(g => g.GetComponent<Selectable>() != null && !g.GetComponent<Selectable>().IsInteractable()).FirstOrDefault();
 		if (go == null)
 			return false;
 		var data = new PointerEventData(EventSystem.current);
@@ -130,27 +162,34 @@ public class Commands
 
 	void Show(string word)
 	{
-		foreach (Text text in EngineHost.AllGameObjects.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Text>()).ToList())
+		Action<string> print = shown =>
 		{
-			if (!text.enabled || string.IsNullOrEmpty(text.text))
-				continue;
-			string shown = PathOf(text.transform) + ": " + text.text.Replace("\n", " | ");
 			if (word.Length == 0 || shown.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)
 				output.WriteLine(shown);
-		}
-		foreach (Button button in EngineHost.AllGameObjects.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Button>()).ToList())
+		};
+		var active = EngineHost.AllGameObjects.Where(go => go.activeInHierarchy).ToList();
+		foreach (Text text in active.SelectMany(go => go.GetComponents<Text>()))
 		{
-			string shown = PathOf(button.transform) + (button.interactable ? " [button]" : " [button, disabled]");
-			if (button.enabled && (word.Length == 0 || shown.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0))
-				output.WriteLine(shown);
+			if (text.enabled && !string.IsNullOrEmpty(text.text))
+				print(PathOf(text.transform) + ": " + text.text.Replace("\n", " | "));
+		}
+		// Every control that takes a click, once each.
+		foreach (GameObject go in active.Where(go => Handlers(go).Length > 0))
+		{
+			Selectable selectable = go.GetComponent<Selectable>();
+			print(PathOf(go.transform) + (selectable == null || selectable.interactable ? " [button]" : " [button, disabled]"));
+		}
+		// The tutorials' hints that show: out, and not faded out by their Disappear animation.
+		Tutorials tutorials = UnityEngine.Object.FindObjectOfType<Tutorials>();
+		foreach (FieldInfo field in typeof(Tutorials).GetFields().Where(f => tutorials != null && f.FieldType == typeof(GameObject)))
+		{
+			var hint = (GameObject)field.GetValue(tutorials);
+			if (hint != null && hint.activeInHierarchy && hint.GetComponent<Animator>().lastTrigger != "Disappear")
+				print(PathOf(hint.transform) + " [hint]");
 		}
 		foreach (var block in Blocks())
-		{
-			string shown = string.Format(CultureInfo.InvariantCulture, "block {0} at {1:0} {2:0} HP {3}",
-				block.name, block.screen.x, block.screen.y, ClickerUtils.FormatValue(block.hp));
-			if (word.Length == 0 || shown.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)
-				output.WriteLine(shown);
-		}
+			print(string.Format(CultureInfo.InvariantCulture, "block {0} at {1:0} {2:0} HP {3}",
+				block.name, block.screen.x, block.screen.y, ClickerUtils.FormatValue(block.hp)));
 	}
 
 	public struct Block

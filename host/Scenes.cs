@@ -62,14 +62,13 @@ public static class Scenes
 	}
 
 	// Awake order as the game's script execution order gives it: who makes statics before who reads them,
-	// then the screens, and SaveLoad, which loads the save in its Awake, last but for the alerts, which
-	// announce only what is unlocked after the load.
+	// then the screens, and SaveLoad, which loads the save in its Awake, last but for the click weapons, whose
+	// idle choice holds only with the team loaded, and the alerts, which announce only what is unlocked after the load.
 	static readonly Type[] arenaOrder =
 	{
 		typeof(Stats), typeof(Settings), typeof(Achievements), typeof(Arena), typeof(Artifacts), typeof(WeaponAugments),
 		typeof(ActiveAbilities), typeof(Heroes), typeof(UIButtonBuyMultiple), typeof(GoldBank), typeof(WeaponCubeBank),
 		typeof(NewGamePlus), typeof(HeroWeapons), typeof(Skills), typeof(VirtualPS), typeof(OneShotAudio), typeof(UIPopUpYesNo),
-		typeof(ClickerPistol), typeof(ClickLauncher), typeof(ClickCannon), typeof(ClickCursor),
 	};
 
 	static readonly Type[] arenaScreens =
@@ -84,7 +83,7 @@ public static class Scenes
 		typeof(UIButtonSave), typeof(UIButtonExport), typeof(UIButtonImport), typeof(UIButtonResetAllProgress),
 		typeof(UIButtonPairDevice), typeof(UIPopUpPairDevice), typeof(UIButtonGooglePlay), typeof(UIButtonOpenURL),
 		typeof(UIButtonOpenSteamStorePage), typeof(UIMobileLinks), typeof(UIButtonLiveLeaderboard), typeof(ShowHideSiteLocked),
-		typeof(SaveLoad), typeof(UIAlerts),
+		typeof(SaveLoad), typeof(ClickerPistol), typeof(ClickLauncher), typeof(ClickCannon), typeof(ClickCursor), typeof(UIAlerts),
 	};
 
 	static void BuildArena()
@@ -184,8 +183,16 @@ public static class Scenes
 		steam.description = "Time Clickers on Steam";
 		kit.Get<UIButtonOpenURL>().url = "https://www.reddit.com/r/TimeClickers/";
 		kit.Get<UIButtonOpenURL>().description = "the Time Clickers subreddit";
+		// The pair button sits in the settings pop-up, which it hides, with the device summary beside it.
+		kit.Get<UIButtonPairDevice>().transform.SetParent(kit.Get<UIPopUpSettings>().transform, false);
+		kit.Get<UIButtonPairDevice>().textDeviceSummary = kit.Child<Text>(kit.Get<UIPopUpSettings>(), "textDeviceSummary");
 
 		kit.Wake();
+		// The wave's texts sit in the objects that ArenaDisplay shows and hides.
+		ArenaDisplay display = kit.Get<ArenaDisplay>();
+		display.TextBossValue.transform.SetParent(display.bossGO.transform, false);
+		display.textRemainingValue.transform.SetParent(display.remainingGO.transform, false);
+		kit.Get<UITimeCubes>().buttonArtifacts.onClick.AddListener(UIPopUpArtifacts.ShowPopUp);
 		// The pop-ups that their Show() opens wait hidden in the scene.
 		kit.Get<UIPopUpImportExport>().gameObject.SetActive(false);
 		kit.Get<UIPopUpPairDevice>().gameObject.SetActive(false);

@@ -51,7 +51,7 @@ namespace BelbeRia
                     string code;
                     do { code = NewCode(); } while (codes.ContainsKey(code));
                     codes[code] = new PairCode { deviceName = deviceName, deviceGuid = deviceGuid };
-                    Write("pair_codes.json", codes);
+                    Write("pair_codes.json", codes, r);
                     r.pairCode = code;
                 }
                 yield break;
@@ -71,10 +71,10 @@ namespace BelbeRia
                     else
                     {
                         codes.Remove(pairCode);
-                        Write("pair_codes.json", codes);
+                        Write("pair_codes.json", codes, r);
                         var devices = Read<Dictionary<string, PairedDevice>>("devices.json");
                         devices[deviceGuid] = new PairedDevice { deviceName = issued.deviceName, pairCode = pairCode, account = ACCOUNT };
-                        Write("devices.json", devices);
+                        Write("devices.json", devices, r);
                         account = ACCOUNT;
                     }
                 }
@@ -117,7 +117,7 @@ namespace BelbeRia
                 {
                     var save = Read<SaveFile>(AccountFile("save.json"));
                     if (force || save.data == string.Empty || Version.Parse(version) >= Version.Parse(save.version))
-                        Write(AccountFile("save.json"), new SaveFile { version = version, data = data });
+                        Write(AccountFile("save.json"), new SaveFile { version = version, data = data }, r);
                 }
                 yield break;
             }
@@ -142,7 +142,7 @@ namespace BelbeRia
                 {
                     var stats = Read<Dictionary<string, long>>(AccountFile("stats.json"));
                     stats[statName] = value;
-                    Write(AccountFile("stats.json"), stats);
+                    Write(AccountFile("stats.json"), stats, r);
                 }
                 yield break;
             }
@@ -158,7 +158,7 @@ namespace BelbeRia
                     if (!unlocked.Contains(achievementName))
                     {
                         unlocked.Add(achievementName);
-                        Write(AccountFile("achievements.json"), unlocked);
+                        Write(AccountFile("achievements.json"), unlocked, r);
                     }
                 }
                 yield break;
@@ -219,11 +219,19 @@ namespace BelbeRia
             return File.Exists(path) ? JsonSerializer.Deserialize<T>(File.ReadAllText(path), options) : new T();
         }
 
-        static void Write<T>(string file, T value)
+        // A write that the portal can't store fails the request, as an unreachable portal does.
+        static void Write<T>(string file, T value, TG_Response r)
         {
             string path = Path.Combine(Folder(), file);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, JsonSerializer.Serialize(value, options));
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.WriteAllText(path, JsonSerializer.Serialize(value, options));
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                Fail(r, "Portal could not store " + file);
+            }
         }
     }
 }

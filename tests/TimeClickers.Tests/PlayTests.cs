@@ -154,6 +154,11 @@ public class PlayTests
 			Assert.True(pistol.isIdle);
 			Assert.NotNull(Commands.Find("ClickerPistol/UICursor"));
 			Assert.True(Vector3.Distance(pistol.GetCrosshairPosition(), new Vector3(aim.x, aim.y, 0)) < 10);
+			// The choice is kept for the next run.
+			game.Run("press UIButtonSave");
+			game.Start();
+			pistol = Object.FindObjectOfType<ClickerPistol>();
+			Assert.True(pistol.isIdle);
 
 			game.Run("press ClickerPistol/UIButtonIdleMode");
 			Assert.False(pistol.isIdle || pistol.weaponIsActive);
@@ -174,6 +179,9 @@ public class PlayTests
 			Assert.Equal("Achieved Sharp Shooter 1", game.Text("UIAlerts/textHeader"));
 			Assert.Equal("+1 Bullet Damage", game.Text("UIAlerts/textAlert"));
 			Assert.Equal("1%", game.Text("UIAchievementsList/textProgress"));
+			string[] progress = game.Run("press achievementTemplate(Clone) 2", "show achievementTemplate(Clone)/textProgress").Split('\n');
+			Assert.EndsWith(": 0 / 0", progress[0]);
+			Assert.EndsWith(": 0 / 5.00T", progress[1]);
 			game.Run("wait 5");
 			Assert.Contains("Achievements Bullet Damage: <color=#fff>+1</color>", game.Text("textStatsList"));
 			Assert.Contains("Total Click Pistol Shots: <color=#fff>100</color>", game.Text("textStatsList"));
@@ -215,8 +223,9 @@ public class PlayTests
 			game.Run("press buttonOpenSettings");
 			Assert.Equal("30 Frames Per Second", game.Text("LimitFramerate/textCaption"));
 			Assert.Equal(30, Application.targetFrameRate);
+			Assert.Contains("UIButtonMute [button]", game.Run("show UIButtonMute"));
 			game.Run("press ScreenShake", "press PostProcessing", "press NightMode", "press LimitFramerate", "press UIButtonMute", "press UIButtonFullscreen");
-			Find<Slider>("SFXVolume").value = 0.1f;
+			game.Run("slide SFXVolume 0.1");
 			game.Run("press buttonClose");
 			Assert.False(Shakes(game));
 			Assert.True(Screen.fullScreen);
@@ -243,6 +252,7 @@ public class PlayTests
 		{
 			System.Func<string, string> hint = name => Commands.Find(name) == null ? "hidden" : Commands.Find(name).GetComponent<Animator>().lastTrigger ?? "shown";
 			Assert.Equal("shown", hint("tutorialDestroyBlockGO"));
+			Assert.Equal("Tutorials/tutorialDestroyBlockGO [hint]", game.Run("show [hint]").Trim());
 			Assert.Equal("hidden", hint("tutorialHireHeroGO"));
 			game.Click(game.Blocks().First());
 			Assert.Equal("Disappear", hint("tutorialDestroyBlockGO"));
@@ -286,8 +296,7 @@ public class PlayTests
 			game.Run("press UIButtonOpenURL");
 			Assert.StartsWith("Want to visit the Time Clickers subreddit?", game.Text("UIPopUpYesNo/textMessage"));
 			Assert.Empty(EngineHost.OpenedURLs);
-			game.Run("press buttonNo", "press UIButtonOpenURL", "press buttonYes");
-			Assert.Equal(new[] { "https://www.reddit.com/r/TimeClickers/" }, EngineHost.OpenedURLs);
+			Assert.Equal("opened URL: https://www.reddit.com/r/TimeClickers/", game.Run("press buttonNo", "press UIButtonOpenURL", "press buttonYes").Trim());
 			Assert.NotEqual(save, PlayerPrefs.GetString("SaveFile"));
 
 			game.Run("press buttonOpenSettings", "press UIButtonOpenSteamStorePage");

@@ -20,7 +20,7 @@ public class SaveTests
 
 	static void ResetAllProgress(Game game) => game.Run("press UIButtonResetAllProgress", "press UIPopUpYesNo/buttonYes", "wait 1");
 
-	static void PairDevice(Game game) => game.Run("press UIButtonPairDevice", "press UIPopUpPairDevice/buttonOK", "wait 4");
+	static void PairDevice(Game game) => game.Run("press buttonOpenSettings", "press UIButtonPairDevice", "press UIPopUpPairDevice/buttonOK", "wait 4");
 
 	[Fact]
 	public void AutosaveAndSaveButtonKeepTheGameForTheNextRunWithTheGoldEarnedWhileAway()
@@ -102,11 +102,13 @@ public class SaveTests
 		using (var game = new Game())
 		{
 			game.ClickUntilWaveChanges();
-			game.Run("press UIButtonPairDevice");
+			game.Run("press buttonOpenSettings", "press UIButtonPairDevice");
 			Assert.Matches("^[A-Z0-9]{6}$", game.Text("textPairCode"));
 			game.Run("press UIPopUpPairDevice/buttonOK", "wait 4");
 			Assert.EndsWith("Cloud Save:</color> Connected", game.Text("textLastSaved"));
 			Assert.Null(Commands.Find("UIButtonPairDevice"));
+			game.Run("press buttonOpenSettings");
+			Assert.Equal("Device Paired | Cloud Save Active", game.Text("textDeviceSummary"));
 
 			File.Delete(PrefsFile(game));
 			game.Start();
@@ -133,6 +135,13 @@ public class SaveTests
 			game.Start();
 			Assert.True(BelbeRia.TG_Services.IsConnected);
 			Assert.Equal(2, Arena.GetCurArenaIndex());
+
+			// A portal that can't store the save fails it too.
+			string cloudSave = Path.Combine(game.folder, "portal", "accounts", "Player", "save.json");
+			File.Delete(cloudSave);
+			Directory.CreateDirectory(cloudSave);
+			game.Run("press UIButtonSave", "wait 0.1");
+			Assert.EndsWith("Cloud Save:</color> Not Connected", game.Text("textLastSaved"));
 		}
 	}
 

@@ -71,7 +71,7 @@ public class TimeWarpTests
 	{
 		using (var game = AtWave100("{\"timeCubes\":\"5\",\"timeCubesReward\":\"3\"}", "5"))
 		{
-			game.Run("press UITimeCubes");
+			game.Run("press UITimeCubes/buttonArtifacts");
 			Assert.Equal("0 of 200", game.Text("StartWave/textLevel"));
 			game.Run("press StartWave/mobileBuyButton");
 			Assert.Equal("1 of 200", game.Text("StartWave/textLevel"));

@@ -95,6 +95,7 @@ public class WaveTests
 			game.Run("press arenaPreviewTemplate(Clone)/button", "wait 1");
 			Assert.Equal(4, Arena.GetCurArenaIndex());
 			Assert.Equal(new[] { "2", "3", "4", "5", "6" }, PreviewNumbers());
+			Assert.Null(game.Text("TextBossValue"));
 			game.Run("press arenaPreviewTemplate(Clone)/button", "wait 1");
 			Assert.Equal(5, Arena.GetCurArenaIndex());
 			Assert.Equal(new[] { "3", "4", "5", "6", "7" }, PreviewNumbers());

@@ -119,11 +119,16 @@ public class Commands
 		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
-	// The active object whose path is PATH or ends with "/PATH".
+	// The active objects whose path is PATH or ends with "/PATH".
+	static System.Collections.Generic.IEnumerable<GameObject> FindAll(string path)
+	{
+		return EngineHost.AllGameObjects.Where(go => go.activeInHierarchy
+			&& (PathOf(go.transform) == path || PathOf(go.transform).EndsWith("/" + path)));
+	}
+
 	public static GameObject Find(string path)
 	{
-		return EngineHost.AllGameObjects.FirstOrDefault(go => go.activeInHierarchy
-			&& (PathOf(go.transform) == path || PathOf(go.transform).EndsWith("/" + path)));
+		return FindAll(path).FirstOrDefault();
 	}
 
 	// The enabled components of GO that take a pointer click or down.
@@ -138,8 +143,7 @@ public class Commands
 	// would pick it on screen (the wave previews).
 	public static bool Press(string path, int nth = 0)
 	{
-		var found = EngineHost.AllGameObjects.Where(g => g.activeInHierarchy
-			&& (PathOf(g.transform) == path || PathOf(g.transform).EndsWith("/" + path)));
+		var found = FindAll(path);
 		GameObject go = nth > 0 ? found.Where(g => Handlers(g).Length > 0).ElementAtOrDefault(nth - 1)
 			: found.OrderBy(g => g.GetComponent<Selectable>() != null && !g.GetComponent<Selectable>().IsInteractable()).FirstOrDefault();
 		if (go == null)
@@ -181,12 +185,13 @@ public class Commands
 		}
 		// The tutorials' hints that show: out, and not faded out by their Disappear animation.
 		Tutorials tutorials = UnityEngine.Object.FindObjectOfType<Tutorials>();
-		foreach (FieldInfo field in typeof(Tutorials).GetFields().Where(f => tutorials != null && f.FieldType == typeof(GameObject)))
-		{
-			var hint = (GameObject)field.GetValue(tutorials);
-			if (hint != null && hint.activeInHierarchy && hint.GetComponent<Animator>().lastTrigger != "Disappear")
-				print(PathOf(hint.transform) + " [hint]");
-		}
+		if (tutorials != null)
+			foreach (FieldInfo field in typeof(Tutorials).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+			{
+				var hint = (GameObject)field.GetValue(tutorials);
+				if (hint != null && hint.activeInHierarchy && hint.GetComponent<Animator>().lastTrigger != "Disappear")
+					print(PathOf(hint.transform) + " [hint]");
+			}
 		foreach (var block in Blocks())
 			print(string.Format(CultureInfo.InvariantCulture, "block {0} at {1:0} {2:0} HP {3}",
 				block.name, block.screen.x, block.screen.y, ClickerUtils.FormatValue(block.hp)));

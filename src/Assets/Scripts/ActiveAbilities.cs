@@ -92,7 +92,7 @@ public class ActiveAbilities : MonoBehaviour
 
         public float GetNormalizedTimeRemaining() 
         {
-            if (state == State.Active) {
+            if (state == State.Active && durationSeconds > 0) {
                 return (deactivateTime - Time.time) / durationSeconds;
             } else if (state == State.Recharging) {
                 return (rechargedTime - Time.time) / rechargeSeconds;

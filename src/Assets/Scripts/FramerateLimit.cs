@@ -21,6 +21,12 @@ public class FramerateLimit : MonoBehaviour
         }
     }
 
+    void OnApplicationFocus(bool hasFocus)
+    {
+        isFocused = hasFocus;
+        Refresh();
+    }
+
     void OnSettingsMultiToggleChanged(Settings.Setting_Toggle settingToggle, int value)
     {
         if(settingToggle == Settings.Setting_Toggle.LimitFramerate)

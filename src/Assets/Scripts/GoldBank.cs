@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System;
+using System.Globalization;
 
 public class GoldBank : MonoBehaviour
 {
@@ -102,10 +103,10 @@ public class GoldBank : MonoBehaviour
         JSONObject obj = new JSONObject();
 
         // Gold
-        obj.AddField("totalGold", totalGold.ToString());
+        obj.AddField("totalGold", totalGold.ToString("R", CultureInfo.InvariantCulture));
 
         // Highest gold per sec timeline
-        obj.AddField("timelineGoldPerSec", UIGoldAverage.GetHighestAverageGoldPerSec().ToString());
+        obj.AddField("timelineGoldPerSec", UIGoldAverage.GetHighestAverageGoldPerSec().ToString("R", CultureInfo.InvariantCulture));
 
         return obj;
     }
@@ -113,12 +114,12 @@ public class GoldBank : MonoBehaviour
     public void FromJson(JSONObject json)
     {
         // Gold
-        totalGold = double.Parse(json["totalGold"].str);
+        totalGold = double.Parse(json["totalGold"].str, CultureInfo.InvariantCulture);
 
         // Highest gold per sec timeline
         if (json.HasField("timelineGoldPerSec"))
         {
-            timelineGoldPerSec = double.Parse(json["timelineGoldPerSec"].str);
+            timelineGoldPerSec = double.Parse(json["timelineGoldPerSec"].str, CultureInfo.InvariantCulture);
             uiGoldAverage.SetHighestAverageGoldPerSec(timelineGoldPerSec);
         }
     }

@@ -332,7 +332,7 @@ public class Hero
 		onHeroChanged.Invoke();
 	}
 
-	private void OnApplicationPause(bool pauseStatus)
+	public void OnApplicationPause(bool pauseStatus)
 	{
 		if (!pauseStatus)
 		{

@@ -346,6 +346,13 @@ public class Heroes : MonoBehaviour
             heroes[i].ApplyDamage();
     }
 
+    // Hero is no component, so the engine's resume reaches each through the team.
+    void OnApplicationPause(bool pauseStatus)
+    {
+        for (int i = 0; i < heroes.Length; i++)
+            heroes[i].OnApplicationPause(pauseStatus);
+    }
+
     public TargetChangedEvent onTargetChanged = new TargetChangedEvent();
 
     private void OnTargetChanged(HeroWeapons.WeaponType weaponType, BoxEnemy boxEnemy)

@@ -24,7 +24,9 @@ public class ProjectileDamager : MonoBehaviour
 
 		// Damage the first live block on the path flown this frame
 		Vector3 path = transform.position - lastPosition;
-		foreach (RaycastHit hit in Physics.RaycastAll(new Ray(lastPosition, path.normalized), path.magnitude, hitboxMask))
+		RaycastHit[] hits = Physics.RaycastAll(new Ray(lastPosition, path.normalized), path.magnitude, hitboxMask);
+		System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
+		foreach (RaycastHit hit in hits)
 		{
 			BoxEnemy boxEnemy = hit.collider.GetComponent<BoxEnemy>();
 			if (boxEnemy != null && boxEnemy.IsAlive())

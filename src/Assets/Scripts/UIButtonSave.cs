@@ -18,7 +18,10 @@ public class UIButtonSave : MonoBehaviour, IPointerClickHandler
         lastSaveTime    = Time.time;
 
         RefreshIcon();
+    }
 
+    void OnEnable()
+    {
         ProfileManager.onCloudSaveComplete.AddListener(OnCloudSaveComplete);
         ProfileManager.onCloudSaveFailed.AddListener(OnCloudSaveFailed);
     }

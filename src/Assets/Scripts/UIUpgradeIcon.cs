@@ -94,6 +94,17 @@ public class UIUpgradeIcon : MonoBehaviour, IPointerClickHandler
         textUpgradeDescription.text = upgradeData.descriptionDelegate();
     }
 
+    void OnDestroy ()
+    {
+        if (upgradeData == null) {
+            return;
+        }
+
+        upgradeData.onPurchased.RemoveListener (OnPurchased);
+        upgradeData.onAvailableForPurchase.RemoveListener (OnAvailableForPurchase);
+        Artifacts.onArtifactChanged.RemoveListener (OnArtifactChanged);
+    }
+
     void OnPurchased ()
     {
         if (animator != null) {

@@ -117,7 +117,7 @@ public class UIArtifact : MonoBehaviour, IPointerClickHandler
 
         }
 
-        if (!artifact.IsLocked() && NewGamePlus.CanAfford(artifact.GetNewUpgradeCost()))
+        if (!artifact.IsLocked() && !artifact.IsMaxUpgraded() && NewGamePlus.CanAfford(artifact.GetNewUpgradeCost()))
         {
             mobileBuyButton.gameObject.SetActive(true);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -120,7 +121,7 @@ public class Stats : MonoBehaviour
 
 		foreach (Stat stat in stats)
 		{
-			json.AddField(stat.key, stat.value.ToString());
+			json.AddField(stat.key, stat.value.ToString("R", CultureInfo.InvariantCulture));
 		}
 
 		return json;
@@ -132,7 +133,7 @@ public class Stats : MonoBehaviour
 		{
 			if (json.HasField(stat.key))
 			{
-				stat.value = Math.Abs(double.Parse(json[stat.key].str));
+				stat.value = Math.Abs(double.Parse(json[stat.key].str, CultureInfo.InvariantCulture));
 			}
 		}
 	}

@@ -318,7 +318,7 @@ public class ActiveAbilities : MonoBehaviour
         abilities[id] = new Ability();
         abilities[id].shortName = "Cooldown";
         abilities[id].descriptionDelegate = 
-            () => { return string.Format("Reduce all cooldowns by 1 hour"); };
+            () => { return "Reduce all cooldowns by 1 hour"; };
         abilities[id].baseDurationSeconds = 0;
         abilities[id].baseRechargeSeconds = 60 * 60;
         abilities[id].sprite = abilitySprites[id];
@@ -536,7 +536,7 @@ public class ActiveAbilities : MonoBehaviour
     {
         for(int i=0; i<curPurchasedAbilities; ++i)
         {
-            if(i == 9)
+            if(i == (int)AbilityType.Cooldown)
             {
                 continue;
             }

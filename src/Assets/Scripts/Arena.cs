@@ -244,8 +244,7 @@ public class Arena : MonoBehaviour
             return false;
         }
 
-        bool rainbowRoll = UnityEngine.Random.value < Artifacts.GetRainbowEnemyChance();
-        return rainbowRoll;
+        return UnityEngine.Random.value < Artifacts.GetRainbowEnemyChance();
     }
 
     bool IsVeryFirstEnemy()
@@ -358,8 +357,7 @@ public class Arena : MonoBehaviour
                 double hp = normalizedHP * Math.Pow(10d, i);
                 while (enemiesRequired[i] > 0 && blockPositions[i] < modelData.blocks[i].Length)
                 {
-                    Vector3 pos = Vector3.zero;
-                    pos = modelData.blocks[i][blockPositions[i]] - offset;
+                    Vector3 pos = modelData.blocks[i][blockPositions[i]] - offset;
                     pos.z = pos.z * -1f; // flip Z position so it aligns to facing direction
                     blockPositions[i]++;
 
@@ -426,8 +424,7 @@ public class Arena : MonoBehaviour
 
         boxEnemies.Sort(delegate (BoxEnemy a, BoxEnemy b)
         {
-            int result;
-            result = a.transform.localPosition.x.CompareTo(b.transform.localPosition.x);
+            int result = a.transform.localPosition.x.CompareTo(b.transform.localPosition.x);
             if (result == 0)
             {
                 result = a.GetHP().CompareTo(b.GetHP());
@@ -495,10 +492,10 @@ public class Arena : MonoBehaviour
             return 0;
         }
 
-        int timeCube1000Wave = GetTimeCubeBossWave(arenaIndex);
-        if (timeCube1000Wave > 0)
+        int bossWaveTimeCubes = GetTimeCubeBossWave(arenaIndex);
+        if (bossWaveTimeCubes > 0)
         {
-            return timeCube1000Wave;
+            return bossWaveTimeCubes;
         }
 
         if (arenaIndex % 5 != 0)
@@ -551,10 +548,10 @@ public class Arena : MonoBehaviour
             return 0;
         }
 
-        int weaponCube1000Wave = GetWeaponCubeBossWave(arenaIndex);
-        if (weaponCube1000Wave > 0)
+        int bossWaveWeaponCubes = GetWeaponCubeBossWave(arenaIndex);
+        if (bossWaveWeaponCubes > 0)
         {
-            return weaponCube1000Wave;
+            return bossWaveWeaponCubes;
         }
 
         UnityEngine.Random.seed = SaveLoad.uniqueId + ((int) stats.GetStat("Total Time Warps").value * 5621) + (arenaIndex / 5);
@@ -569,8 +566,8 @@ public class Arena : MonoBehaviour
     public static int GetWeaponCubeBossWave(int wave)
     {
         WeaponAugment weaponCubeStartWave = WeaponAugments.GetWeaponAugment(WeaponAugment.WeaponAugmentType.WeaponCubeStartWave);
-        int double1000StartWaveMod = (1000 - (int) weaponCubeStartWave.GetModValue());
-        wave += double1000StartWaveMod;
+        int startWaveOffset = (1000 - (int) weaponCubeStartWave.GetModValue());
+        wave += startWaveOffset;
 
         for (int i = 0; i < WEAPON_CUBE_BOSS_WAVES.Length; i++)
         {
@@ -587,8 +584,8 @@ public class Arena : MonoBehaviour
     {
         float weaponCubeFindMult = 1f + (float) ((WeaponAugments.GetWeaponAugment(WeaponAugment.WeaponAugmentType.WeaponCubeFind).GetModValue() / 100));
         WeaponAugment weaponCubeStartWave = WeaponAugments.GetWeaponAugment(WeaponAugment.WeaponAugmentType.WeaponCubeStartWave);
-        int double1000StartWaveMod = (1000 - (int) weaponCubeStartWave.GetModValue());
-        return (int) Mathf.CeilToInt(Mathf.Pow((wave - 1000 + double1000StartWaveMod) / 25f, 1.2f) * weaponCubeFindMult);
+        int startWaveOffset = (1000 - (int) weaponCubeStartWave.GetModValue());
+        return Mathf.CeilToInt(Mathf.Pow((wave - 1000 + startWaveOffset) / 25f, 1.2f) * weaponCubeFindMult);
     }
 
     void OnTimeCubeDestroyed(BoxEnemy target)
@@ -939,9 +936,9 @@ public class Arena : MonoBehaviour
         timeCubesCollectedOnArenas.Clear();
         if (json.HasField("timeCubesCollectedOnArenas"))
         {
-            foreach (JSONObject json_weapon in json["timeCubesCollectedOnArenas"])
+            foreach (JSONObject json_timeCube in json["timeCubesCollectedOnArenas"])
             {
-                timeCubesCollectedOnArenas.Add((int) json_weapon.n);
+                timeCubesCollectedOnArenas.Add((int) json_timeCube.n);
             }
         }
 

@@ -64,7 +64,7 @@ public class Artifacts : MonoBehaviour
 	{
 		instance = this;
 
-        artifacts = new Artifact[54];
+        artifacts = new Artifact[(int)Artifact.ArtifactType.Total];
         for (int i = 0; i < artifacts.Length; ++i)
         {
             artifacts[i] = new Artifact((Artifact.ArtifactType)(i));
@@ -318,12 +318,12 @@ public class Artifacts : MonoBehaviour
 	{
 		float percentIncrease = (float)instance.artifacts[(int)Artifact.ArtifactType.RainbowBallChance].GetModValue() / 100;
 
-		float baseChance = UnityEngine.Random.Range(5, 10 - (5 * percentIncrease));
+		float delayMinutes = UnityEngine.Random.Range(5, 10 - (5 * percentIncrease));
 
 		//minimum of 5 minutes no matter what
-		baseChance = Mathf.Max(baseChance, 5);
+		delayMinutes = Mathf.Max(delayMinutes, 5);
 
-		return 60 * baseChance;
+		return 60 * delayMinutes;
 	}
 
 	public static float GetRainbowEnemyChance()
@@ -404,8 +404,8 @@ public class Artifacts : MonoBehaviour
 		rocketMultiplier = artifacts[(int)Artifact.ArtifactType.RocketLauncherDPS].GetModValue();
 		particleMultiplier = artifacts[(int)Artifact.ArtifactType.ParticleBallDPS].GetModValue();
 		rocketSplashDistance = artifacts[(int)Artifact.ArtifactType.RocketSplashDiagonal].GetModValue() == 0 ? 1.1f : 3f;
-		flakNeverMisses = artifacts[(int)Artifact.ArtifactType.NeverMissFlak].GetModValue() == 0 ? false : true;
-		spreadNeverMisses = artifacts[(int)Artifact.ArtifactType.NeverMissSpread].GetModValue() == 0 ? false : true;
+		flakNeverMisses = artifacts[(int)Artifact.ArtifactType.NeverMissFlak].GetModValue() != 0;
+		spreadNeverMisses = artifacts[(int)Artifact.ArtifactType.NeverMissSpread].GetModValue() != 0;
 		particleColliderMultiplier = artifacts[(int)Artifact.ArtifactType.ParticleCollider].GetModValue();
 		rainbowEnemyChance = (float)artifacts[(int)Artifact.ArtifactType.RainbowEnemyChance].GetModValue() / 100;
 		startingGold = artifacts[(int)Artifact.ArtifactType.StartingGold].GetModValue();

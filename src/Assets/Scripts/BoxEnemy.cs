@@ -17,7 +17,7 @@ public class BoxEnemy : MonoBehaviour
 	public OnDeathHandler OnDeath;
 	public int targetCount;
 	private int targetMask;
-	TweenColor tc;
+	TweenColor tweenColor;
 	private float nextAllowdFlashTime;
 	public int timeCubeCount;
 	public int weaponCubeCount;
@@ -37,7 +37,7 @@ public class BoxEnemy : MonoBehaviour
 	void Awake()
 	{
 		geometryHealth = GetComponent<GeometryHealth>();
-		tc = GetComponent<TweenColor>();
+		tweenColor = GetComponent<TweenColor>();
 	}
 
 	void Start ()
@@ -47,12 +47,12 @@ public class BoxEnemy : MonoBehaviour
 
 	public void AddTargedted(HeroWeapons.WeaponType weponType)
 	{
-		targetMask |= (1 << ((int)weponType & 0x1F));
+		targetMask |= (1 << (int)weponType);
 	}
 
 	public void RemoveTargedted(HeroWeapons.WeaponType weponType)
 	{
-		targetMask &= ~(1 << ((int)weponType & 0x1F));
+		targetMask &= ~(1 << (int)weponType);
 	}
 
 	public bool IsAlive()
@@ -139,8 +139,8 @@ public class BoxEnemy : MonoBehaviour
 			{
 				GameObject go = (GameObject)Instantiate(goldPrefab, transform.position, transform.rotation);
 				go.transform.rotation = Quaternion.LookRotation(Random.onUnitSphere);
-				Gold gprefab = go.GetComponent<Gold>();
-				gprefab.goldValue = System.Math.Ceiling(totalGold * 10);
+				Gold gold = go.GetComponent<Gold>();
+				gold.goldValue = System.Math.Ceiling(totalGold * 10);
 			}
 		}
 		else if (enemyType == EnemyType.TimeCube)
@@ -151,8 +151,8 @@ public class BoxEnemy : MonoBehaviour
 				GameObject go = (GameObject)Instantiate(timeCubePrefab, transform.position, transform.rotation);
 				go.transform.LookAt(Camera.main.transform);
 				go.transform.rotation = Quaternion.Slerp(go.transform.rotation, Quaternion.LookRotation(Random.onUnitSphere), 0.1f);
-				TimeCube tc = go.GetComponent<TimeCube>();
-				tc.timeCubeValue = 1;
+				TimeCube timeCube = go.GetComponent<TimeCube>();
+				timeCube.timeCubeValue = 1;
 			}
 		}
 		else if (enemyType == EnemyType.WeaponCube)
@@ -162,16 +162,16 @@ public class BoxEnemy : MonoBehaviour
 				GameObject go = (GameObject)Instantiate(weaponCubePrefab, transform.position, transform.rotation);
 				go.transform.LookAt(Camera.main.transform);
 				go.transform.rotation = Quaternion.Slerp(go.transform.rotation, Quaternion.LookRotation(Random.onUnitSphere), 0.1f);
-				WeaponCube wc = go.GetComponent<WeaponCube>();
-				wc.weaponCubeValue = 1;
+				WeaponCube weaponCube = go.GetComponent<WeaponCube>();
+				weaponCube.weaponCubeValue = 1;
 			}
 		}
 		else
 		{
 			GameObject go = (GameObject)Instantiate(goldPrefab, transform.position, transform.rotation);
 			go.transform.rotation = Quaternion.LookRotation(Random.onUnitSphere);
-			Gold gprefab = go.GetComponent<Gold>();
-			gprefab.goldValue = System.Math.Ceiling(totalGold);
+			Gold gold = go.GetComponent<Gold>();
+			gold.goldValue = System.Math.Ceiling(totalGold);
 		}
 	}
 
@@ -191,10 +191,10 @@ public class BoxEnemy : MonoBehaviour
 		GameObject go = (GameObject)Instantiate(goldPrefab, transform.position - transform.right * 0.5f, transform.rotation);
 		go.transform.LookAt(transform.position - transform.right);
 		go.transform.rotation = Quaternion.Slerp(go.transform.rotation, Random.rotation, 0.05f);
-		Gold gprefab = go.GetComponent<Gold>();
-		gprefab.goldValue = System.Math.Ceiling(totalGold);
-		gprefab.SetTimeBeforeCollection(0.5f);
-		gprefab.SetFloatAwaySpeed(4f);
+		Gold gold = go.GetComponent<Gold>();
+		gold.goldValue = System.Math.Ceiling(totalGold);
+		gold.SetTimeBeforeCollection(0.5f);
+		gold.SetFloatAwaySpeed(4f);
 	}
 
 	void Refresh()
@@ -231,10 +231,10 @@ public class BoxEnemy : MonoBehaviour
 
 	public void Outline(Color c)
 	{
-		tc.startColor = c;
-		tc.endColor = c;
-		tc.duration = 0;
-		tc.Play();
+		tweenColor.startColor = c;
+		tweenColor.endColor = c;
+		tweenColor.duration = 0;
+		tweenColor.Play();
 	}
 
 	public void FlashOutline(Color c)
@@ -244,8 +244,8 @@ public class BoxEnemy : MonoBehaviour
 
 		nextAllowdFlashTime = Time.time + 0.2f;
 
-		tc.startColor = c;
-		tc.duration = 0.2f;
-		tc.Play();
+		tweenColor.startColor = c;
+		tweenColor.duration = 0.2f;
+		tweenColor.Play();
 	}
 }

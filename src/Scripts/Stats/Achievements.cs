@@ -284,7 +284,7 @@ public class Achievements : MonoBehaviour
 				// - Rainbow Cube Achievements
 				_achievementsList.Add(new Achievement(
 					"Fat Cat",
-					string.Format("Destroy 5,000 Rainbow Cubes\n+5% DPS"),
+					"Destroy 5,000 Rainbow Cubes\n+5% DPS",
 					spriteFatCat,
 					new Upgrade.Mods { { Upgrade.Mod.UnitedFront, .05 } },
 					stats.GetStat("Total Rainbow Kills"),
@@ -294,7 +294,7 @@ public class Achievements : MonoBehaviour
 
 				_achievementsList.Add(new Achievement(
 					"Opportunist",
-					string.Format("Shoot 1,000 Rainbow Balls\n+5% DPS"),
+					"Shoot 1,000 Rainbow Balls\n+5% DPS",
 					spriteOpportunist,
 					new Upgrade.Mods { { Upgrade.Mod.UnitedFront, .05 } },
 					stats.GetStat("Total Rainbow Ball Kills"),

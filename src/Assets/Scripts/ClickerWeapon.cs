@@ -129,8 +129,7 @@ public abstract class ClickerWeapon : MonoBehaviour
     {
         if (weaponType == TargetWeaponType())
         {
-            BoxEnemy target = boxEnemy;
-            autoAimTargetPosition = Camera.main.WorldToScreenPoint(target.transform.position);
+            autoAimTargetPosition = Camera.main.WorldToScreenPoint(boxEnemy.transform.position);
 
             // Original auto target speed was targetted towards an 8 inch iPad, which is a 1000x1000
             // Grab resolution width as a float so we can use the ratio of screen width over the worst case scenario in our calculations

@@ -64,9 +64,9 @@ public class GoldBank : MonoBehaviour
         return instance.totalGold >= cost;
     }
 
-    public static void RemoveGold(double newGold)
+    public static void RemoveGold(double amount)
     {
-        instance.totalGold -= newGold;
+        instance.totalGold -= amount;
         onGoldChanged.Invoke();
     }
 
@@ -87,10 +87,9 @@ public class GoldBank : MonoBehaviour
 
     public static void DoTimeWarp()
     {
-        GoldBank goldBank = instance;
-        goldBank.totalGold = Artifacts.GetStartingGold();
-        goldBank.timelineGoldPerSec = 0;
-        goldBank.uiGoldAverage.SetHighestAverageGoldPerSec(0);
+        instance.totalGold = Artifacts.GetStartingGold();
+        instance.timelineGoldPerSec = 0;
+        instance.uiGoldAverage.SetHighestAverageGoldPerSec(0);
     }
 
     public double GetOfflineGoldPerSec()

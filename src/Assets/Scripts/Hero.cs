@@ -387,8 +387,7 @@ public class Hero
 		}
 		else
 		{
-			double levelCost = Math.Pow(9.5, (costLevel - 2) * 0.77) * 720;
-			return levelCost;
+			return Math.Pow(9.5, (costLevel - 2) * 0.77) * 720;
 		}
 	}
 
@@ -698,19 +697,19 @@ public class Hero
 		nextFireTime = Time.time + timeToFire;
 
 		numTimesFired++;
-		double dps = GetDPS() * timeToFire;
+		double damage = GetDPS() * timeToFire;
 		if (weapon.weaponType == HeroWeapons.WeaponType.ParticleBall)
 		{
 			if (numTimesFired >= 5)
 			{
-				dps *= GetColliderMod();
+				damage *= GetColliderMod();
 				numTimesFired = 0;
 			}
 		}
 
 		if (weapon.weaponType == HeroWeapons.WeaponType.FlakCannon)
 		{
-			double dmgPerProjectile = dps / GetProjectileCount();
+			double dmgPerProjectile = damage / GetProjectileCount();
 
 			for (int i = 0; i < flakTargetedEnemies.Length; i++)
 			{
@@ -762,7 +761,7 @@ public class Hero
 		}
 		else if (weapon.weaponType == HeroWeapons.WeaponType.SpreadRifle)
 		{
-			double dmgPerProjectile = dps / GetProjectileCount();
+			double dmgPerProjectile = damage / GetProjectileCount();
 
 			for (int i = 0; i < targetEnemies.Count; i++)
 			{
@@ -823,12 +822,12 @@ public class Hero
 		{
 			if (targetBoxEnemy != null)
 			{
-				targetBoxEnemy.ApplyDamage(dps, weapon.weaponType);
+				targetBoxEnemy.ApplyDamage(damage, weapon.weaponType);
 				targetBoxEnemy.Outline(weapon.color);
 
 				foreach (BoxEnemy enemy in splashEnemies)
 				{
-					enemy.ApplyDamage(dps * GetSplash(), weapon.weaponType);
+					enemy.ApplyDamage(damage * GetSplash(), weapon.weaponType);
 					enemy.FlashOutline(weapon.color);
 				}
 			}
@@ -870,7 +869,7 @@ public class Hero
 
 			if (targetBoxEnemy != null)
 			{
-				targetBoxEnemy.ApplyDamage(dps, weapon.weaponType);
+				targetBoxEnemy.ApplyDamage(damage, weapon.weaponType);
 				targetBoxEnemy.Outline(weapon.color);
 			}
 		}
@@ -1143,7 +1142,7 @@ public class Hero
 
 	public void FromJson(JSONObject json)
 	{
-		curLevel = (ObscuredInt)(int)json["curLevel"].n;
+		curLevel = (int)json["curLevel"].n;
 		curPurchasedUpgrades = (int)json["curPurchasedUpgrades"].n;
 		for (int i = 0; i < curPurchasedUpgrades; i++)
 		{

@@ -37,7 +37,7 @@ public class Heroes : MonoBehaviour
     private float criticalChance = 0;
     private double goldFindMultiplier = 1;
 
-    public static Double GetDPS()
+    public static double GetDPS()
     {
         double DPS = 0;
         for (int i = 0; i < instance.heroes.Length; i++)
@@ -48,7 +48,7 @@ public class Heroes : MonoBehaviour
         return DPS;
     }
 
-    public static Double GetExtraClickDamage()
+    public static double GetExtraClickDamage()
     {
         double extraDamage = 0;
         double extraDamagePercent = 0;
@@ -364,7 +364,7 @@ public class Heroes : MonoBehaviour
     {
         RecalculateCriticalMultiplier();
         RecalculateCriticalChance();
-        RecalculateTGoldFindMultiplier(); 
+        RecalculateGoldFindMultiplier(); 
         onHeroesChanged.Invoke();
     }
 
@@ -399,7 +399,7 @@ public class Heroes : MonoBehaviour
             onUnitedFrontChanged.Invoke();
     }
 
-    public static Double GetCriticalMultiplier()
+    public static double GetCriticalMultiplier()
     {
         return instance.criticalMultiplier;
     }
@@ -443,12 +443,12 @@ public class Heroes : MonoBehaviour
         }
     }
 
-    public static Double GetGoldFindMultiplier()
+    public static double GetGoldFindMultiplier()
     {
         return instance.goldFindMultiplier;
     }
 
-    private void RecalculateTGoldFindMultiplier()
+    private void RecalculateGoldFindMultiplier()
     {
         goldFindMultiplier = 1;
         foreach (var hero in heroes)
@@ -492,11 +492,11 @@ public class Heroes : MonoBehaviour
     {
         JSONObject saveData = new JSONObject();
 
-        JSONObject heroes = new JSONObject(JSONObject.Type.ARRAY);
-        saveData.AddField("Heroes", heroes);
-        foreach (Hero hero in this.heroes)
+        JSONObject heroesJson = new JSONObject(JSONObject.Type.ARRAY);
+        saveData.AddField("Heroes", heroesJson);
+        foreach (Hero hero in heroes)
         {
-            heroes.Add(hero.ToJson());
+            heroesJson.Add(hero.ToJson());
         }
 
         return saveData;
@@ -509,15 +509,15 @@ public class Heroes : MonoBehaviour
             return;
         }
 
-        JSONObject heroes = json["Heroes"];
-        for (int i = 0; i < this.heroes.Length; i++)
+        JSONObject heroesJson = json["Heroes"];
+        for (int i = 0; i < heroes.Length; i++)
         {
-            this.heroes[i].FromJson(heroes[i]);
+            heroes[i].FromJson(heroesJson[i]);
         }
 
         RecalculateCriticalMultiplier();
         RecalculateCriticalChance();
-        RecalculateTGoldFindMultiplier();
+        RecalculateGoldFindMultiplier();
         RecalculateUnitedFrontMultiplier();
     }
 

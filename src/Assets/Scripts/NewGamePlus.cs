@@ -10,8 +10,8 @@ public class NewGamePlus : MonoBehaviour
     public Stats stats;
     public SaveLoad saveLoad;
 
-    private ObscuredULong timeCubes = (ObscuredULong)0;
-    private ObscuredULong timeCubesReward = (ObscuredULong)0;
+    private ObscuredULong timeCubes = 0;
+    private ObscuredULong timeCubesReward = 0;
 
     private Stats.Stat statTotalTimeCubes;
     private Stats.Stat statTotalTimeWarps;
@@ -65,7 +65,7 @@ public class NewGamePlus : MonoBehaviour
     {
         if (count >= instance.timeCubes)
         {
-            instance.timeCubes = (ObscuredULong)0;
+            instance.timeCubes = 0;
         }
         else
         {
@@ -90,7 +90,7 @@ public class NewGamePlus : MonoBehaviour
     {
         timeCubes += timeCubesReward;
         statTotalTimeCubes.value += (ulong)timeCubesReward;
-        timeCubesReward = (ObscuredULong)0;
+        timeCubesReward = 0;
         statTimelineTimeCubes.value = 0;
 
         Arena.DoTimeWarp();

@@ -332,9 +332,9 @@ public class WeaponAugment {
 
 	private WeaponAugmentType weaponAugmentType;
 
-	private ObscuredUInt level = (ObscuredUInt)0;
-	private ObscuredBool isLocked = (ObscuredBool)true;
-	private ObscuredDouble cachedModValue = (ObscuredDouble)0;
+	private ObscuredUInt level = 0;
+	private ObscuredBool isLocked = true;
+	private ObscuredDouble cachedModValue = 0;
 
 	public WeaponAugmentEvent onWeaponAugmentChanged = new WeaponAugmentEvent();
 
@@ -349,7 +349,7 @@ public class WeaponAugment {
 			WeaponAugment requiredWeaponAugment = WeaponAugments.GetWeaponAugment(requiredWeaponAugmentType);
 			requiredWeaponAugment.onWeaponAugmentChanged.AddListener(OnRequiredWeaponAugmentChanged);
 		}
-		cachedModValue = (ObscuredDouble)GetModValue(level);
+		cachedModValue = GetModValue(level);
 	}
 
 	private void OnRequiredWeaponAugmentChanged() {
@@ -439,7 +439,7 @@ public class WeaponAugment {
 		}
 
 		level++;
-		cachedModValue = (ObscuredDouble)GetModValue(level);
+		cachedModValue = GetModValue(level);
 		WeaponCubeBank.RemoveWeaponCubes(cost);
 		VirtualPS.ArtifactBuy();
 		onWeaponAugmentChanged.Invoke();
@@ -447,7 +447,7 @@ public class WeaponAugment {
 
 	public void RemoveUpgrade() {
 		level--;
-		cachedModValue = (ObscuredDouble)GetModValue(level);
+		cachedModValue = GetModValue(level);
 		onWeaponAugmentChanged.Invoke();
 	}
 
@@ -503,8 +503,8 @@ public class WeaponAugment {
 
 	public void FromJson(JSONObject json) {
 		weaponAugmentType = (WeaponAugmentType)((int)json["weaponAugmentType"].n);
-		level = (ObscuredUInt)(uint)json["level"].n;
-		cachedModValue = (ObscuredDouble)GetModValue(level);
+		level = (uint)json["level"].n;
+		cachedModValue = GetModValue(level);
 		onWeaponAugmentChanged.Invoke();
 	}
 

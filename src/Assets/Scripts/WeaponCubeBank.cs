@@ -6,7 +6,7 @@ public class WeaponCubeBank : MonoBehaviour {
 	public static UnityEvent onWeaponCubesChanged = null;
 	public Stats stats;
 
-	private ObscuredULong totalWeaponCubes = (ObscuredULong)0;
+	private ObscuredULong totalWeaponCubes = 0;
 
 	private Stats.Stat statTotalWeaponCubes;
 	private Stats.Stat statTimelineWeaponCubes;
@@ -45,7 +45,7 @@ public class WeaponCubeBank : MonoBehaviour {
 
 	public static void RemoveWeaponCubes(ulong weaponCubeCount) {
 		if (weaponCubeCount >= instance.totalWeaponCubes) {
-			instance.totalWeaponCubes = (ObscuredULong)0;
+			instance.totalWeaponCubes = 0;
 		} else {
 			instance.totalWeaponCubes -= weaponCubeCount;
 		}

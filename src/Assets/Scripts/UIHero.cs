@@ -182,7 +182,7 @@ public class UIHero : MonoBehaviour, IPointerClickHandler {
 			imageUpgradeSymbol.sprite = hero.GetNextUpgrade().sprite;
 		}
 
-        string lvlStr = "LVL " + hero.curLevel.ToString("#,##0"); ;
+        string lvlStr = "LVL " + hero.curLevel.ToString("#,##0");
         textLevel.text = lvlStr;
 
 		string dpsStr = "DPS " + ClickerUtils.FormatValue(hero.GetDPS());

@@ -63,11 +63,11 @@ public class UIPopUpSettings : MonoBehaviour {
         go.transform.SetParent(settingsMultiTogglePrefab.transform.parent, false);
         go.name = settingToggle.ToString();
 
-        UISettingsMultiToggle settingsMultiToggleCaption = go.GetComponent<UISettingsMultiToggle>();
-        settingsMultiToggleCaption.values = values;
-        settingsMultiToggleCaption.captions = captions;
-        settingsMultiToggleCaption.hints = hints;
-        settingsMultiToggleCaption.setting = settingToggle;
+        UISettingsMultiToggle settingsMultiToggle = go.GetComponent<UISettingsMultiToggle>();
+        settingsMultiToggle.values = values;
+        settingsMultiToggle.captions = captions;
+        settingsMultiToggle.hints = hints;
+        settingsMultiToggle.setting = settingToggle;
     }
 
     void AddToggle(Settings.Setting_Toggle settingToggle, string caption, string hint) {

@@ -372,7 +372,6 @@ public class WeaponAugment {
 		} else {
 			double value = GetMultiplierCost(data, data.bendStartLevel);
 			float factor = (checkLevel - data.bendStartLevel) / ((float)(data.maxLevel - data.bendStartLevel) - 1.0f);
-			float factor2 = checkLevel / ((float)data.maxLevel - 1.0f);
 			ulong cost = (ulong)Mathf.Lerp((float)value, data.bendEndCost, factor);
 			return GetRoundULong(cost);
 		}
@@ -471,19 +470,19 @@ public class WeaponAugment {
 			return;
 		}
 
-		Data augment = dataList[(int)weaponAugmentType];
-		if (augment.requires.Length == 0) {
+		Data data = dataList[(int)weaponAugmentType];
+		if (data.requires.Length == 0) {
 			isLocked = false;
 		} else {
 			int requiredMet = 0;
-			for (int i = 0; i < augment.requires.Length; ++i) {
-				WeaponAugmentType requiredType = augment.requires[i];
+			for (int i = 0; i < data.requires.Length; ++i) {
+				WeaponAugmentType requiredType = data.requires[i];
 				WeaponAugment requiredAugment = WeaponAugments.GetWeaponAugment(requiredType);
 				if (requiredAugment.GetLevel() > 0) {
 					requiredMet++;
 				}
 			}
-			isLocked = requiredMet < augment.requires.Length;
+			isLocked = requiredMet < data.requires.Length;
 		}
 
 		if (!isLocked) {

@@ -369,7 +369,7 @@ public class Achievements : MonoBehaviour
 				}
 
 				// - Total Cube Collected Achievements
-				gold = new double[] { 5e3, 5e4, 5e5, 5e6, 5e7, 7.5e7 }; ;
+				gold = new double[] { 5e3, 5e4, 5e5, 5e6, 5e7, 7.5e7 };
 				percent = new double[] { 1, 2, 3, 5, 5, 5 };
 
 				for (int i = 0; i < gold.Length; i++)

@@ -24,7 +24,7 @@ public class UIAlerts : MonoBehaviour
     void Awake()
     {
         animator = GetComponent<Animator>();
-        Arena.onMajorBossSpawned.AddListener(onMajorBossSpawned);
+        Arena.onMajorBossSpawned.AddListener(OnMajorBossSpawned);
         Arena.onMajorBossDestroyed.AddListener(OnMajorBossDestroyed);
         Arena.onMiniBossSpawned.AddListener(OnMiniBossSpawned);
         Arena.onMiniBossDestroyed.AddListener(OnMiniBossDestroyed);
@@ -43,7 +43,7 @@ public class UIAlerts : MonoBehaviour
     }
 
 
-    void onMajorBossSpawned()
+    void OnMajorBossSpawned()
     {
         if (lastBossLevelMsg == Arena.GetCurArenaIndex())
             return;

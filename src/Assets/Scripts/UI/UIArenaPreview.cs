@@ -121,7 +121,7 @@ public class UIArenaPreview : MonoBehaviour
 
     void OnPrevArena()
     {
-        if (curState == 0)
+        if (curState == PreviewState.Start)
         {
             DoDestroy();
             return;

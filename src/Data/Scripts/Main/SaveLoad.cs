@@ -171,11 +171,11 @@ public class SaveLoad : MonoBehaviour
             if (offlineSecs > 0.0)
             {
                 double dpsOffMult = 0.5;
-                double idleDPSPerSec = Heroes.GetDPS() * offlineSecs * dpsOffMult;
+                double idleDamage = Heroes.GetDPS() * offlineSecs * dpsOffMult;
                 idleGoldEarned = goldBank.GetOfflineGoldPerSec() * offlineSecs;
                 if (idleGoldEarned == 0.0)
                 {
-                    idleGoldEarned = idleDPSPerSec;
+                    idleGoldEarned = idleDamage;
                     idleGoldEarned /= 15.0;
                     idleGoldEarned *= Heroes.GetGoldFindMultiplier();
                     idleGoldEarned *= Artifacts.GetGoldFindMultiplier();
@@ -183,9 +183,9 @@ public class SaveLoad : MonoBehaviour
 
                 double curHP = Arena.GetArenaHP(Arena.GetCurArenaIndex());
 
-                if (idleDPSPerSec > 0.0 && curHP > 0.0)
+                if (idleDamage > 0.0 && curHP > 0.0)
                 {
-                    long numBlocks = (long)(idleDPSPerSec / curHP);
+                    long numBlocks = (long)(idleDamage / curHP);
                     numBlocks = Math.Min(numBlocks, (long)(offlineSecs * 0.25));
 
                     if (curHP < 1000L)

@@ -259,11 +259,11 @@ public class Skill
 
 	void OnGoldChanged()
 	{
-		int maxPurchaseCount1 = maxPurchaseCount;
+		int origMaxPurchaseCount = maxPurchaseCount;
 
 		RecalculateMaxPurchaseCount();
 
-		if (maxPurchaseCount1 != maxPurchaseCount)
+		if (origMaxPurchaseCount != maxPurchaseCount)
 		{
 			RecalculateUpgradeCost();
 			RecalculateDamage();

@@ -1,4 +1,4 @@
-// Time Cubes, Time Warp, the Artifacts they buy, and respec (issue 6), played through the host.
+// Time Cubes, Time Warp, the Artifacts they buy, and respec, played through the host.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,5 +1,4 @@
 using System;
-using JSON_Library;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
